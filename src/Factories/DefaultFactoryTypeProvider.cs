@@ -19,5 +19,14 @@ namespace Privobex.Factories
             // instantiated.
             return factoryType;
         }
+
+        /// <summary>
+        /// Returns the assembly-qualified name of the type given by <see cref="ProvideType"/>.
+        /// </summary>
+        /// <param name="factoryType">Type of the factory.</param>
+        public string GetFactoryTypeName( Type factoryType )
+        {
+            return this.ProvideType( factoryType ).AssemblyQualifiedName;
+        }
     }
 }

@@ -187,6 +187,16 @@ namespace Privobex.Web.Controls
             }
         }
 
+        private T CreateValidator<T>() where T : BaseValidator, new()
+        {
+            return new T
+            {
+                ControlToValidate = this.ID,
+                Display = this.ValidatorDisplay,
+                Text = this.ValidatorText
+            };
+        }
+
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             if (this.Type == ValidationDataType.Integer || this.Type == ValidationDataType.Double)
