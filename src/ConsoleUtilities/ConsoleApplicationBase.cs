@@ -141,19 +141,13 @@ namespace Privobex.ConsoleUtilities
         }
 
         /// <summary>
-        /// Gets the version of this application, as extracted from the AssemblyVersionAttribute.
+        /// Gets the version of this application, as extracted from the assembly's name.
         /// </summary>
         protected virtual string Version
         {
             get 
             {
-                // AssemblyVersionAttribute is not kept as a custom attribute in compiled metadata,
-                // so this usually returns an empty string.
-                object[] o = this.GetType().Assembly.GetCustomAttributes( typeof( AssemblyVersionAttribute ), false );
-                if( o.Length > 0 )
-                    return ( (AssemblyVersionAttribute)o[0] ).Version;
-                else
-                    return string.Empty;
+                return this.GetType().Assembly.GetName().Version.ToString();
             }
         }
 
@@ -443,9 +437,7 @@ namespace Privobex.ConsoleUtilities
                 // Menu numbers start at 1, matching the selection - 1 index below.
                 for( i = 0; i < this.actionsArray.Length; i++ )
                 {
-                    // The Description argument has no placeholder in the format string, so only
-                    // the name is printed.
-                    Console.WriteLine( "*  [{0: 0}] {1}", ( i + 1 ), this.actionsArray[i].Name, this.actionsArray[i].Description );
+                    Console.WriteLine( "*  [{0: 0}] {1}", ( i + 1 ), this.actionsArray[i] );
                 }
                 Console.WriteLine( "* " );
                 Console.WriteLine( "* " );
