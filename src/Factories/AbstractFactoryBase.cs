@@ -14,10 +14,28 @@ namespace Privobex.Factories
         /// </summary>
         private static readonly TFactoryConfig config = new TFactoryConfig();
         /// <summary>
-        /// Nothing shown assigns instance or loadException, so both keep their default null.
+        /// Set once per closed generic type by the static constructor: the factory, or the
+        /// exception that stopped it from being made.
         /// </summary>
         private static readonly TFactory instance;
         private static readonly Exception loadException;
+
+        /// <summary>
+        /// Makes the factory of the type that the provider names, through a non-public
+        /// constructor too; any failure is kept for <see cref="FactoryInstance"/> to throw.
+        /// </summary>
+        static AbstractFactoryBase()
+        {
+            try
+            {
+                var factoryType = Type.GetType( config.GetFactoryTypeName( typeof( TFactory ) ), true );
+                instance = (TFactory)Activator.CreateInstance( factoryType, true );
+            }
+            catch( Exception ex )
+            {
+                loadException = ex;
+            }
+        }
 
         /// <summary>
         /// Gets the factory instance, or throws the exception encountered while loading it.

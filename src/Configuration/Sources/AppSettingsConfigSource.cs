@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Configuration;
 
 namespace Privobex.Configuration.Sources
@@ -7,6 +8,12 @@ namespace Privobex.Configuration.Sources
 	/// </summary>
 	internal class AppSettingsConfigSource : IConfigSource
 	{
+		/// <summary>
+		/// Values written by this program, by "scope.key". RefreshSection does not reload the
+		/// section on every runtime (on Mono it does nothing), so reads look here first.
+		/// </summary>
+		private static readonly Dictionary<string, string> writtenValues = new Dictionary<string, string>();
+
         /// <summary>
         /// Reads the configuration value with the specified name from the appSettings configuration section.
         /// </summary>
@@ -17,7 +24,15 @@ namespace Privobex.Configuration.Sources
         {
 			// The stored key is "scope.key"; for scope "Mail" and key "Host" the setting read is
 			// "Mail.Host".
-			return ConfigurationManager.AppSettings[string.Format( "{0}.{1}", scope, key )];
+			var name = string.Format( "{0}.{1}", scope, key );
+			lock( writtenValues )
+			{
+				string value;
+				if( writtenValues.TryGetValue( name, out value ) )
+					return value;
+			}
+
+			return ConfigurationManager.AppSettings[name];
 		}
 
         /// <summary>
@@ -28,9 +43,20 @@ namespace Privobex.Configuration.Sources
         /// <param name="value">Value to write.</param>
 		public void WriteConfigValue( string scope, string key, string value )
         {
-			// AppSettings is a read-only collection at run time, so this assignment throws rather
-			// than saving to the settings file.
-			ConfigurationManager.AppSettings[string.Format( "{0}.{1}", scope, key )] = value;
+			// AppSettings is a read-only collection at run time, so the value is saved under
+			// "scope.key" in the running program's configuration file, and the section refreshed.
+			var name = string.Format( "{0}.{1}", scope, key );
+			var config = ConfigurationManager.OpenExeConfiguration( ConfigurationUserLevel.None );
+			var settings = config.AppSettings.Settings;
+			if( settings[name] == null )
+				settings.Add( name, value );
+			else
+				settings[name].Value = value;
+
+			config.Save( ConfigurationSaveMode.Modified );
+			ConfigurationManager.RefreshSection( "appSettings" );
+			lock( writtenValues )
+				writtenValues[name] = value;
         }
 	}
 }
