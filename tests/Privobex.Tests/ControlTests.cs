@@ -47,17 +47,22 @@ namespace Privobex.Tests
         public void EnableCachingAnswersNotModifiedForAMatchingRequest()
         {
             var modified = new System.DateTime(2020, 1, 2, 3, 4, 5, 600, System.DateTimeKind.Utc);
-            var fresh = TestHttp.Context("/icon.png");
-            var byETag = TestHttp.Context("/icon.png", "", "If-None-Match", "\"v1\"");
-            var byDate = TestHttp.Context("/icon.png", "", "If-Modified-Since", "Thu, 02 Jan 2020 03:04:05 GMT");
-            var older = TestHttp.Context("/icon.png", "", "If-Modified-Since", "Thu, 02 Jan 2020 03:04:04 GMT");
+            var fresh = new TestRequest("/icon.png");
+            var byETag = new TestRequest("/icon.png", "", "If-None-Match", "\"v1\"");
+            var byDate = new TestRequest("/icon.png", "", "If-Modified-Since", "Thu, 02 Jan 2020 03:04:05 GMT");
+            var older = new TestRequest("/icon.png", "", "If-Modified-Since", "Thu, 02 Jan 2020 03:04:04 GMT");
 
-            Assert.False(AssemblyGeneratedCacheableContent.EnableCaching(fresh, modified, "\"v1\""));
-            Assert.Equal(200, fresh.Response.StatusCode);
-            Assert.True(AssemblyGeneratedCacheableContent.EnableCaching(byETag, modified, "\"v1\""));
-            Assert.Equal(304, byETag.Response.StatusCode);
-            Assert.True(AssemblyGeneratedCacheableContent.EnableCaching(byDate, modified, "\"v1\""));
-            Assert.False(AssemblyGeneratedCacheableContent.EnableCaching(older, modified, "\"v1\""));
+            Assert.False(AssemblyGeneratedCacheableContent.EnableCaching(fresh.Context, modified, "\"v1\""));
+            fresh.Finish();
+            Assert.Equal(200, fresh.Status);
+            Assert.Equal("public", fresh.ResponseHeaders["Cache-Control"]);
+            Assert.Equal("\"v1\"", fresh.ResponseHeaders["ETag"]);
+            Assert.Equal("Thu, 02 Jan 2020 03:04:05 GMT", fresh.ResponseHeaders["Last-Modified"]);
+            Assert.True(AssemblyGeneratedCacheableContent.EnableCaching(byETag.Context, modified, "\"v1\""));
+            byETag.Finish();
+            Assert.Equal(304, byETag.Status);
+            Assert.True(AssemblyGeneratedCacheableContent.EnableCaching(byDate.Context, modified, "\"v1\""));
+            Assert.False(AssemblyGeneratedCacheableContent.EnableCaching(older.Context, modified, "\"v1\""));
         }
     }
 }

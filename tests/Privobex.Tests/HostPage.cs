@@ -32,12 +32,13 @@ namespace Privobex.Tests
         /// </summary>
         public string Run()
         {
-            var context = TestHttp.Context("/page");
+            // Where ASP.NET would have set up the application.
             System.AppDomain.CurrentDomain.SetData(".appPath", System.AppDomain.CurrentDomain.BaseDirectory);
             System.AppDomain.CurrentDomain.SetData(".appVPath", "/");
-            HttpContext.Current = context;
-            this.ProcessRequest(context);
-            return TestHttp.Output(context);
+            var request = new TestRequest("/page");
+            HttpContext.Current = request.Context;
+            this.ProcessRequest(request.Context);
+            return request.Finish();
         }
 
         protected override void OnInit(EventArgs e)

@@ -1,0 +1,78 @@
+using System;
+using System.Collections;
+using System.Collections.Specialized;
+using System.IO;
+using System.Web;
+using System.Web.Hosting;
+
+namespace Privobex.Tests
+{
+    /// <summary>
+    /// A request as a web server hands it to ASP.NET, recording the status, headers and body
+    /// that the response sends.
+    /// </summary>
+    internal sealed class TestRequest : SimpleWorkerRequest
+    {
+        private readonly StringWriter body;
+        private readonly NameValueCollection requestHeaders = new NameValueCollection();
+
+        public readonly NameValueCollection ResponseHeaders = new NameValueCollection();
+        public readonly HttpContext Context;
+        public int Status;
+
+        public TestRequest(string path, string query = "", params string[] headerNamesAndValues)
+            : this(path, query, new StringWriter(), headerNamesAndValues)
+        {
+        }
+
+        private TestRequest(string path, string query, StringWriter body, string[] headerNamesAndValues)
+            : base("/", AppDomain.CurrentDomain.BaseDirectory, path.TrimStart('/'), query, body)
+        {
+            this.body = body;
+            for (int i = 0; i < headerNamesAndValues.Length; i += 2)
+                this.requestHeaders.Add(headerNamesAndValues[i], headerNamesAndValues[i + 1]);
+
+            this.Context = new HttpContext(this);
+            this.Context.Request.Browser = new HttpBrowserCapabilities { Capabilities = new Hashtable() };
+        }
+
+        /// <summary>
+        /// Sends the response as the server does at the end of the request, and returns its body.
+        /// </summary>
+        public string Finish()
+        {
+            this.Context.Response.Flush();
+            return this.body.ToString();
+        }
+
+        public override string GetKnownRequestHeader(int index)
+        {
+            return this.requestHeaders[GetKnownRequestHeaderName(index)];
+        }
+
+        public override string MapPath(string virtualPath)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, virtualPath.TrimStart('/'));
+        }
+
+        public override void SendStatus(int statusCode, string statusDescription)
+        {
+            this.Status = statusCode;
+        }
+
+        public override void SendKnownResponseHeader(int index, string value)
+        {
+            this.ResponseHeaders[GetKnownResponseHeaderName(index)] = value;
+        }
+
+        public override void SendUnknownResponseHeader(string name, string value)
+        {
+            this.ResponseHeaders[name] = value;
+        }
+
+        public override void SendResponseFromFile(string filename, long offset, long length)
+        {
+            this.body.Write(File.ReadAllText(filename).Substring((int)offset, (int)length));
+        }
+    }
+}
