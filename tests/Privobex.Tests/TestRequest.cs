@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using System.Web;
 using System.Web.Hosting;
 
@@ -34,6 +36,24 @@ namespace Privobex.Tests
 
             this.Context = new HttpContext(this);
             this.Context.Request.Browser = new HttpBrowserCapabilities { Capabilities = new Hashtable() };
+        }
+
+        /// <summary>
+        /// Runs the handler as the host does: Response.End aborts the handler's work there, and
+        /// the host goes on to send the response.
+        /// </summary>
+        public string Run(IHttpHandler handler)
+        {
+            typeof(HttpContext).GetMethod("BeginTimeoutPossible", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this.Context, null);
+            try
+            {
+                handler.ProcessRequest(this.Context);
+            }
+            catch (ThreadAbortException)
+            {
+                Thread.ResetAbort();
+            }
+            return this.Finish();
         }
 
         /// <summary>

@@ -14,8 +14,9 @@ namespace Privobex.Web.Handlers
 
         internal static void SetAssemblyResourceLoaderChecks(bool fieldValue)
         {
-            typeof(AssemblyResourceLoader).GetField("_handlerExistenceChecked", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, fieldValue);
-            typeof(AssemblyResourceLoader).GetField("_handlerExists", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, fieldValue);
+            // Only the fields that this runtime's AssemblyResourceLoader has are set.
+            typeof(AssemblyResourceLoader).GetField("_handlerExistenceChecked", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, fieldValue);
+            typeof(AssemblyResourceLoader).GetField("_handlerExists", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, fieldValue);
         }
 
         public DefaultAspNetHandler()

@@ -21,15 +21,15 @@ namespace Privobex.Web.Handlers
         }
 
         /// <summary>
-        /// The status is set after Redirect, which otherwise would send 302. Only a permanent
-        /// handler turns that into 301.
+        /// Redirect sets 302 and leaves the response open, so the status set after it applies:
+        /// a permanent handler turns it into 301.
         /// </summary>
         public override IHttpHandler GetHttpHandler(GetHandlerParams args)
         {
             return new DelegatingHttpHandler(
                 context =>
                 {
-                    context.Response.Redirect(url);
+                    context.Response.Redirect(url, false);
                     if (this.permanent)
                         context.Response.StatusCode = 301;
                 },
