@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.IO;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Web;
 using System.Web.Hosting;
@@ -15,7 +16,7 @@ namespace Privobex.Tests
     /// </summary>
     internal sealed class TestRequest : SimpleWorkerRequest
     {
-        private readonly StringWriter body;
+        private readonly MemoryStream body = new MemoryStream();
         private readonly NameValueCollection requestHeaders = new NameValueCollection();
 
         public readonly NameValueCollection ResponseHeaders = new NameValueCollection();
@@ -23,14 +24,8 @@ namespace Privobex.Tests
         public int Status;
 
         public TestRequest(string path, string query = "", params string[] headerNamesAndValues)
-            : this(path, query, new StringWriter(), headerNamesAndValues)
+            : base("/", AppDomain.CurrentDomain.BaseDirectory, path.TrimStart('/'), query, TextWriter.Null)
         {
-        }
-
-        private TestRequest(string path, string query, StringWriter body, string[] headerNamesAndValues)
-            : base("/", AppDomain.CurrentDomain.BaseDirectory, path.TrimStart('/'), query, body)
-        {
-            this.body = body;
             for (int i = 0; i < headerNamesAndValues.Length; i += 2)
                 this.requestHeaders.Add(headerNamesAndValues[i], headerNamesAndValues[i + 1]);
 
@@ -62,7 +57,12 @@ namespace Privobex.Tests
         public string Finish()
         {
             this.Context.Response.Flush();
-            return this.body.ToString();
+            return Encoding.UTF8.GetString(this.Bytes);
+        }
+
+        public byte[] Bytes
+        {
+            get { return this.body.ToArray(); }
         }
 
         public override string GetKnownRequestHeader(int index)
@@ -90,9 +90,14 @@ namespace Privobex.Tests
             this.ResponseHeaders[name] = value;
         }
 
+        public override void SendResponseFromMemory(byte[] data, int length)
+        {
+            this.body.Write(data, 0, length);
+        }
+
         public override void SendResponseFromFile(string filename, long offset, long length)
         {
-            this.body.Write(File.ReadAllText(filename).Substring((int)offset, (int)length));
+            this.body.Write(File.ReadAllBytes(filename), (int)offset, (int)length);
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Privobex.Tests
             context.Response.Write("hello from " + context.Request.Path);
         }
 
-        private static IHttpHandler GetHandler(string url)
+        internal static IHttpHandler GetHandler(string url)
         {
             return ((IHttpHandlerFactory)new DynamicHttpHandling()).GetHandler(new TestRequest(url).Context, "GET", url, null);
         }

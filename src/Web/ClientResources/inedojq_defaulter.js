@@ -6,10 +6,10 @@
             var $box = $(this);
             if (!$box.val())
                 $box.val(defaultText);
-            $box.focus(function () {
+            $box.on('focus', function () {
                 if ($box.val() === defaultText)
                     $box.val('');
-            }).blur(function () {
+            }).on('blur', function () {
                 if (!$box.val())
                     $box.val(defaultText);
             });

@@ -45,18 +45,19 @@ namespace Privobex.Web.Controls
                     ((ClientResources.IClientResourceManagerHost)textControl.Page).IncludeScript(ClientResources.TalroVelCR.inedojq.inedojq_defaulter);
                 else
                     throw new InvalidOperationException("The Control's Page is not an IClientResourceManagerHost.");
-            };
 
-            textBox.SetRenderMethodDelegate((writer, container) =>
-                {
-                    writer.Write("<script type=\"text/javascript\">");
-                    writer.Write(
+                // A TextBox renders no children, so the call is registered with the page, which
+                // writes it after the box, at the end of the form.
+                textControl.Page.ClientScript.RegisterStartupScript(
+                    typeof(Defaulter),
+                    textControl.ClientID,
+                    string.Format(
                         "$('#{0}').inedojq_defaulter('{1}');",
-                        textBox.ClientID,
+                        textControl.ClientID,
                         HttpUtility4.JavaScriptStringEncode(defaultText)
-                    );
-                    writer.Write("</script>");
-                });
+                    ),
+                    true);
+            };
         }
     }
 }
