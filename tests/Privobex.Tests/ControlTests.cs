@@ -113,6 +113,27 @@ namespace Privobex.Tests
         }
 
         [Fact]
+        public void ScriptBlocksAndDelegatorsWrapWhatTheyRender()
+        {
+            Assert.Equal("<script type=\"text/javascript\">" + Environment.NewLine + "go();" + Environment.NewLine + "</script>" + Environment.NewLine, Render(new JavascriptBlock("go();")));
+            Assert.Contains("<style type=\"text/css\">", Render(new StyleBlock("p{}")));
+            Assert.Equal("<script type='text/javascript'>go();</script>", Render(new RenderClientScriptDelegator(w => w.Write("go();"))));
+            Assert.Equal("<script type='text/javascript'>$(function(){go();});</script>", Render(new RenderJQueryDocReadyDelegator(w => w.Write("go();"))));
+            Assert.Equal("", Render(new RenderJQueryDocReadyDelegator(w => w.Write("go();")) { Visible = false }));
+        }
+
+        [Fact]
+        public void ImageTextHyperLinkPlacesItsImageBesideTheText()
+        {
+            var withText = Render(new ImageTextHyperLink { ImageUrl = "i.png", Text = "Go & see", ImageLocation = ImageTextHyperLink.ImageLocations.LeftWithText });
+            var imageOnly = Render(new ImageTextHyperLink { ImageUrl = "i.png", Text = "Go" });
+
+            Assert.Contains("><div><img src=\"i.png\" alt=\"\" style=\"vertical-align:middle;\" /><span style=\"vertical-align: middle; margin-left: 5px;\">Go &amp; see</span></div></a>", withText);
+            Assert.Contains("><img src=\"i.png\" alt=\"\" style=\"vertical-align:middle;\" /></a>", imageOnly);
+            Assert.Contains(">Go &amp; see</a>", Render(new ImageTextHyperLink { Text = "Go & see" }));
+        }
+
+        [Fact]
         public void HtmlEncodedLiteralEncodesAndBreaksLines()
         {
             Assert.Equal("a &lt;b&gt;<br/>c<br/>d", Render(new HtmlEncodedLiteral("a <b>\r\nc\nd")));

@@ -107,6 +107,22 @@ namespace Privobex.Tests
         }
 
         [Fact]
+        public void HandlerListAsksEachHandlerInTurn()
+        {
+            IHttpHandler first = new DelegatingHttpHandler(Plain, true), second = new DelegatingHttpHandler(Plain, true);
+            var skipped = new ConditionalHandler(args => args.Url == "/first", Handler.Wrap(first));
+            var list = new HandlerList(skipped, Handler.Wrap(second));
+
+            Assert.Same(first, list.GetHttpHandler(Params("/first")));
+            Assert.Same(second, list.GetHttpHandler(Params("/other")));
+            Assert.Throws<ArgumentException>(() => list.AddHandler(skipped));
+            list.RemoveHandler(skipped);
+            Assert.Same(second, list.GetHttpHandler(Params("/first")));
+            Assert.Throws<ArgumentException>(() => list.RemoveHandler(skipped));
+            Assert.Throws<ArgumentException>(() => Handler.Wrap(typeof(string)));
+        }
+
+        [Fact]
         public void StaticDelegateUrlRunsTheDelegate()
         {
             var url = DynamicHttpHandling.GetProcessRequestDelegateUrl(Hello);
