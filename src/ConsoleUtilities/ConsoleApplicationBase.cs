@@ -215,6 +215,9 @@ namespace Privobex.ConsoleUtilities
                 Console.Write( ">> " );
 
                 var input = Console.ReadLine();
+                // At the end of the input no value can come, so a prompt that would go on fails.
+                if( input == null && continuePromptingOnInvalid )
+                    throw new System.IO.EndOfStreamException( "Input ended before a value was entered for: " + prompt );
                 // Empty input is never converted; it loops again or ends the prompt.
                 if( !string.IsNullOrEmpty( input ) )
                 {
@@ -257,10 +260,9 @@ namespace Privobex.ConsoleUtilities
             {
                 // A single word longer than maxLength still fills a line of its own, so lines can
                 // exceed maxLength. With maxLength 5, "ab cdefgh i" gives "ab", "cdefgh", "i".
-                if( ( currString.Length > maxLength ) || ( currString.Length + word.Length > maxLength ) )
+                // The space that joins a word to the line counts toward maxLength.
+                if( currString.Length > 0 && ( currString.Length + 1 + word.Length > maxLength ) )
                 {
-                    // If the first word is too long, currString is still empty here, so an empty
-                    // line is added first.
                     lines.Add( currString );
                     currString = string.Empty;
                 }
@@ -446,8 +448,8 @@ namespace Privobex.ConsoleUtilities
 
                 Console.Write( ">> " );
 
-                // ReadLine returns null at end of input, and Trim would then throw.
-                string input = Console.ReadLine().Trim();
+                // ReadLine returns null at end of input, which quits as [Q] does.
+                string input = ( Console.ReadLine() ?? "Q" ).Trim();
                 Console.WriteLine();
 
                 switch( input.ToUpper() )

@@ -29,7 +29,7 @@ namespace Privobex.ConsoleUtilities
         /// command line, or the default value if it was not specified.</returns>
         public string GetValue()
         {
-            return this.GetValue<string>();
+            return this.Value ?? this.defaultValue;
         }
         /// <summary>
         /// Gets the current value of this argument as the type specified by the type parameter.

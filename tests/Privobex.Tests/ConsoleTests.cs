@@ -52,7 +52,7 @@ namespace Privobex.Tests
                 return new[]
                 {
                     Greet,
-                    new ConsoleAction("who", "Names the global name.", () => { Console.WriteLine("Who: " + this.Args("name").GetValue()); return 0; }),
+                    new ConsoleAction("who", "Names the global name.", () => { Console.WriteLine("Who: " + this.Args("name").GetValue() + " x" + this.Args("count").GetValue()); return 0; }),
                     new ConsoleAction("fail", "Fails.", () => { throw new InvalidOperationException("boom"); })
                 };
             }
@@ -99,7 +99,18 @@ namespace Privobex.Tests
         {
             Assert.Equal(0, this.Run("\nBea\n", "who"));
             Assert.Contains("New Value for name", this.output.ToString());
-            Assert.Contains("Who: Bea", this.output.ToString());
+            Assert.Contains("Who: Bea x1", this.output.ToString());
+        }
+
+        [Fact]
+        public void InputEndingAtARequiredPromptEndsTheRunWithMinusOne()
+        {
+            App.HandleExceptions = true;
+            var prompt = System.Threading.Tasks.Task.Run(() => this.Run("", "who"));
+
+            Assert.True(prompt.Wait(10000));
+            Assert.Equal(-1, prompt.Result);
+            Assert.Contains("Unhandled Input ended before a value was entered for: New Value for name", App.Events);
         }
 
         [Fact]
