@@ -110,6 +110,10 @@ namespace Privobex.Tests
             Assert.Contains("<div class=\"heading\">Second</div>", html);
             Assert.Contains("<b>bold</b>", html);
             Assert.EndsWith("</table>" + Environment.NewLine + "</div>", html);
+            group.FormFieldSets[0] = new StyledFormFieldSet { ID = "swapped" };
+            html = Render(group);
+            Assert.Contains("<fieldset id=\"swapped\"", html);
+            Assert.DoesNotContain("id=\"set\"", html);
         }
 
         [Fact]
@@ -131,6 +135,8 @@ namespace Privobex.Tests
             Assert.Contains("><div><img src=\"i.png\" alt=\"\" style=\"vertical-align:middle;\" /><span style=\"vertical-align: middle; margin-left: 5px;\">Go &amp; see</span></div></a>", withText);
             Assert.Contains("><img src=\"i.png\" alt=\"\" style=\"vertical-align:middle;\" /></a>", imageOnly);
             Assert.Contains(">Go &amp; see</a>", Render(new ImageTextHyperLink { Text = "Go & see" }));
+            var appRelative = new HostPage(new ImageTextHyperLink { ImageUrl = "~/img/i.png", NavigateUrl = "~/go" }) { AppRelativeVirtualPath = "~/page" }.Run();
+            Assert.Contains("href=\"go\"><img src=\"img/i.png\"", appRelative);
         }
 
         [Fact]
@@ -148,9 +154,9 @@ namespace Privobex.Tests
         }
 
         [Fact]
-        public void PasswordTextBoxRendersItsMaskBoxAndScript()
+        public void PasswordTextBoxRendersItsMaskBoxAndScriptButNotThePassword()
         {
-            var box = new PasswordTextBox { ID = "pw", Text = "it's" };
+            var box = new PasswordTextBox { ID = "pw", Text = "s3cret" };
 
             var html = new HostPage(box).Run();
 
@@ -158,7 +164,8 @@ namespace Privobex.Tests
             Assert.Contains("<input type=\"checkbox\" id=\"chk_pw\" checked=\"checked\" />", html);
             Assert.Contains("<label for=\"chk_pw\">Mask</label>", html);
             Assert.Contains("$('#chk_pw')", html);
-            Assert.Contains("$('#pw').val('it\\u0027s');", html);
+            Assert.Contains("$new.val($txt.val());", html);
+            Assert.DoesNotContain("s3cret", html);
             Assert.Throws<InvalidOperationException>(() => box.TextMode = TextBoxMode.SingleLine);
         }
 
@@ -185,9 +192,20 @@ namespace Privobex.Tests
             Assert.Equal("/0x44/Privobex/Privobex.Web.Controls.IconImage/ProcessImageRequest/Privobex.Tests/Privobex.Tests.TestIcon.16x16.png", url);
             Assert.Contains("src=\"" + url + "\"", Render(image));
             var first = new TestRequest(url);
-            first.Run(WebTests.GetHandler(url));
+            var iconAssembly = typeof(TestIcon).Assembly.Location;
+            var built = File.GetLastWriteTimeUtc(iconAssembly);
+            File.SetLastWriteTimeUtc(iconAssembly, new DateTime(2021, 2, 3, 4, 5, 6, DateTimeKind.Utc));
+            try
+            {
+                first.Run(WebTests.GetHandler(url));
+            }
+            finally
+            {
+                File.SetLastWriteTimeUtc(iconAssembly, built);
+            }
             Assert.Equal(expected, first.Bytes);
             Assert.Equal("image/png", first.ResponseHeaders["Content-Type"]);
+            Assert.Equal("Wed, 03 Feb 2021 04:05:06 GMT", first.ResponseHeaders["Last-Modified"]);
             var repeat = new TestRequest(url, "", "If-None-Match", first.ResponseHeaders["ETag"]);
             repeat.Run(WebTests.GetHandler(url));
             Assert.Equal(304, repeat.Status);

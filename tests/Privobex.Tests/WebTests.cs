@@ -123,12 +123,14 @@ namespace Privobex.Tests
         }
 
         [Fact]
-        public void StaticDelegateUrlRunsTheDelegate()
+        public void StaticDelegateUrlRunsTheDelegateAndNoOtherMethod()
         {
             var url = DynamicHttpHandling.GetProcessRequestDelegateUrl(Hello);
 
             Assert.StartsWith("/0x44/", url);
             Assert.Equal("hello from " + url, new TestRequest(url).Run(GetHandler(url)));
+            var notGivenOut = url.Replace("/Hello", "/Plain");
+            Assert.Equal(404, Assert.Throws<HttpException>(() => GetHandler(notGivenOut)).GetHttpCode());
             Assert.Throws<ArgumentException>(() => DynamicHttpHandling.GetProcessRequestDelegateUrl(this.Instance));
         }
 

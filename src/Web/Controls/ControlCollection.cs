@@ -40,7 +40,12 @@ namespace Privobex.Web.Controls
         public T this[int index]
         {
             get { return this.innerList[index]; }
-            set { this.innerList[index] = value; }
+            set
+            {
+                this.innerList[index] = value;
+                parent.Controls.RemoveAt(index);
+                parent.Controls.AddAt(index, value);
+            }
         }
 
         public void Add(T item)

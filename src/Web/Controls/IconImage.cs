@@ -58,11 +58,11 @@ namespace Privobex.Web.Controls
 
             var resource = HttpUtility.UrlDecode(parsed[1]);
 
-            var cacheKey = String.Format(ETagFormat, resource);
+            var cacheKey = String.Format(ETagFormat, asem.GetName().Version, resource);
             
             context.Response.ContentType = MimeMapping.GetMimeMapping(resource);
 
-            if (AssemblyGeneratedCacheableContent.EnableCaching(context, LastModifiedTime, cacheKey))
+            if (AssemblyGeneratedCacheableContent.EnableCaching(context, System.IO.File.GetLastWriteTime(asem.Location), cacheKey))
                 return;
 
             using (var stream = Icon.GetIconStream(asem, resource))
@@ -113,7 +113,6 @@ namespace Privobex.Web.Controls
             set { throw new InvalidOperationException("ImageUrl cannot be set directly."); }
         }
 
-        private static readonly DateTime LastModifiedTime = System.IO.File.GetLastWriteTime(typeof(Icon).Assembly.Location);
-        private static readonly string ETagFormat = "\"" + typeof(Icon).Assembly.GetName().Version + "{0}\"";
+        private static readonly string ETagFormat = "\"{0}{1}\"";
     }
 }

@@ -46,7 +46,7 @@ namespace Privobex.Web.Controls
                 if (this.ImageLocation == ImageLocations.LeftWithText)
                     writer.Write("<div>");
 
-                writer.Write("<img src=\"{0}\" alt=\"{1}\" style=\"vertical-align:middle;\" />", System.Web.HttpUtility.HtmlEncode(this.ImageUrl), System.Web.HttpUtility.HtmlEncode(this.AlternateText));
+                writer.Write("<img src=\"{0}\" alt=\"{1}\" style=\"vertical-align:middle;\" />", System.Web.HttpUtility.HtmlEncode(this.ResolveClientUrl(this.ImageUrl)), System.Web.HttpUtility.HtmlEncode(this.AlternateText));
 
                 if (ImageLocation == ImageLocations.NoText)
                     return;

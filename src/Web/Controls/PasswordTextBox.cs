@@ -35,9 +35,6 @@ namespace Privobex.Web.Controls
 		protected override void AddAttributesToRender(HtmlTextWriter writer)
 		{
 			base.AddAttributesToRender (writer);
-
-            if (this.Text.Length > 0)
-                writer.AddAttribute(HtmlTextWriterAttribute.Value, this.Text);
 		}
 
 		protected override void Render(HtmlTextWriter writer)
@@ -84,6 +81,7 @@ namespace Privobex.Web.Controls
 
             writer.WriteLine("var nm, nms = ['accesskey','class','dir','ltr','lang','style','tabindex','title','accept','align','alt','checked','disabled','maxlength','name','readonly','size','src','value'];");
             writer.WriteLine("while (nm = nms.pop()) if ($txt.attr(nm)) $new.attr(nm, $txt.attr(nm));");
+            writer.WriteLine("$new.val($txt.val());");
 
             writer.WriteLine("$txt.replaceWith( $new );");
             
@@ -98,7 +96,6 @@ namespace Privobex.Web.Controls
             writer.WriteLine(".click(function(){ fnSetPass(this.checked?'password':'text');});");
             writer.Indent--;
 
-            writer.WriteLine("$('#{0}').val('{1}');", ClientID, HttpUtility4.JavaScriptStringEncode(Text));
             if (this.hdnMasked.Value == "N")
                 writer.WriteLine("fnSetPass('text');");
 

@@ -23,7 +23,9 @@ namespace Privobex.Web.Controls
         /// <param name="writer">The <see cref="T:System.Web.UI.HtmlTextWriter"/> object that receives the control content.</param>
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
-            writer.AddAttribute(HtmlTextWriterAttribute.Class, "styled-table");
+            base.AddAttributesToRender(writer);
+            if (string.IsNullOrEmpty(this.CssClass))
+                writer.AddAttribute(HtmlTextWriterAttribute.Class, "styled-table");
         }
         /// <summary>
         /// Renders the control to the specified HTML writer.

@@ -202,7 +202,7 @@ namespace Privobex.Web.Controls
             if (this.Type == ValidationDataType.Integer || this.Type == ValidationDataType.Double)
             {
                 string onkeypress = this.Attributes["onkeypress"] +
-                    "var c = event.which || event.keyCode; return " +
+                    ";var c = event.which || event.keyCode; return " +
                     (this.Type == ValidationDataType.Integer ?
                         "c <= 31 || (c >= 48 && c <= 57)" :
                         "c <= 31 || c == 46 || (c >= 48 && c <= 57)") + ";";

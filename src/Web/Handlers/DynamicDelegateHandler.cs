@@ -12,6 +12,10 @@ namespace Privobex.Web.Handlers
     {
         internal static DynamicDelegateHandler Instance = new DynamicDelegateHandler();
         internal static bool EnableNonStaticDelegateHandling = false;
+        /// <summary>
+        /// "assembly/type/method" of each static delegate whose URL has been given out; only these are run.
+        /// </summary>
+        private static readonly HashSet<string> issuedStaticDelegates = new HashSet<string>();
 
         private DynamicDelegateHandler()
         {
@@ -35,6 +39,9 @@ namespace Privobex.Web.Handlers
         }
         private static string GetDelegateUrlStatic(ProcessRequestDelegate del)
         {
+            lock (issuedStaticDelegates)
+                issuedStaticDelegates.Add(del.Method.DeclaringType.Assembly.GetName().Name + "/" + del.Method.DeclaringType.FullName + "/" + del.Method.Name);
+
             return string.Format("/{0}/{1}/{2}/{3}",
                 BaseUrl.Trim('/'),
                 PathEncoding.Encode(del.Method.DeclaringType.Assembly.GetName().Name),
@@ -71,10 +78,17 @@ namespace Privobex.Web.Handlers
             else
                 throw new InvalidOperationException("Invalid Delegate URL: " + args.Url);
 
+            if (processRequestDelegate == null)
+                throw new HttpException(404, "Delegate not found");
+
             return new DelegatingHttpHandler(processRequestDelegate, false);
         }
         private ProcessRequestDelegate GetProcessRequestDelegateStatic(string assemblyName, string typeName, string methodName)
         {
+            lock (issuedStaticDelegates)
+                if (!issuedStaticDelegates.Contains(assemblyName + "/" + typeName + "/" + methodName))
+                    return null;
+
             var asmName = new System.Reflection.AssemblyName();
             asmName.Name = assemblyName;
             var asm = System.Reflection.Assembly.Load(asmName);

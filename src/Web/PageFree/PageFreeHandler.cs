@@ -165,8 +165,9 @@ namespace Privobex.Web.PageFree
                         {
                             new Regex(attr.FullExpression);
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            throw new ArgumentException("Invalid regex URL on " + p.PageType.FullName + ": " + attr.FullExpression, ex);
                         }
                     }
                 }
