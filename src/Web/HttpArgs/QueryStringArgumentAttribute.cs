@@ -1,6 +1,4 @@
 using System;
-#pragma warning disable
-#pragma warning restore
 using System.Web;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
