@@ -72,18 +72,18 @@ namespace Privobex.Web.Handlers
                     // whole-second header values. For example, 3:45:23.99 becomes 3:45:23.
                     DateTime dateModified = new DateTime(
                         lastWriteTime.Year,
-                        fileInfo.LastWriteTime.Month,
-                        fileInfo.LastWriteTime.Day,
-                        fileInfo.LastWriteTime.Hour,
-                        fileInfo.LastWriteTime.Minute,
-                        fileInfo.LastWriteTime.Second,
+                        lastWriteTime.Month,
+                        lastWriteTime.Day,
+                        lastWriteTime.Hour,
+                        lastWriteTime.Minute,
+                        lastWriteTime.Second,
                         0);
 
                     DateTime now = DateTime.Now;
                     // A write time in the future is clamped to the current whole second, so
                     // clients are never told the file changes later than now.
                     if (dateModified > now)
-                        dateModified = new DateTime(now.Ticks - now.Ticks % 10000000L);
+                        dateModified = new DateTime(now.Ticks - now.Ticks % TimeSpan.TicksPerSecond);
 
                     // Convert both times to FILETIME values...
                     long fileTime = dateModified.ToFileTime();
