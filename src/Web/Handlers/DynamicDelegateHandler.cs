@@ -40,13 +40,17 @@ namespace Privobex.Web.Handlers
         private static string GetDelegateUrlStatic(ProcessRequestDelegate del)
         {
             lock (issuedStaticDelegates)
-                issuedStaticDelegates.Add(del.Method.DeclaringType.Assembly.GetName().Name + "/" + del.Method.DeclaringType.FullName + "/" + del.Method.Name);
+                issuedStaticDelegates.Add(IssuedKey(del.Method.DeclaringType.Assembly.GetName().Name, del.Method.DeclaringType.FullName, del.Method.Name));
 
             return string.Format("/{0}/{1}/{2}/{3}",
                 BaseUrl.Trim('/'),
                 PathEncoding.Encode(del.Method.DeclaringType.Assembly.GetName().Name),
                 PathEncoding.Encode(del.Method.DeclaringType.FullName),
                 PathEncoding.Encode(del.Method.Name));
+        }
+        private static string IssuedKey(string assemblyName, string typeName, string methodName)
+        {
+            return assemblyName + "/" + typeName + "/" + methodName;
         }
         private static string GetDelegateUrlInstance(ProcessRequestDelegate del)
         {
@@ -86,7 +90,7 @@ namespace Privobex.Web.Handlers
         private ProcessRequestDelegate GetProcessRequestDelegateStatic(string assemblyName, string typeName, string methodName)
         {
             lock (issuedStaticDelegates)
-                if (!issuedStaticDelegates.Contains(assemblyName + "/" + typeName + "/" + methodName))
+                if (!issuedStaticDelegates.Contains(IssuedKey(assemblyName, typeName, methodName)))
                     return null;
 
             var asmName = new System.Reflection.AssemblyName();
