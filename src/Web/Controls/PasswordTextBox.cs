@@ -32,11 +32,6 @@ namespace Privobex.Web.Controls
 			this.Controls.Add(this.hdnMasked);
 		}
 
-		protected override void AddAttributesToRender(HtmlTextWriter writer)
-		{
-			base.AddAttributesToRender (writer);
-		}
-
 		protected override void Render(HtmlTextWriter writer)
 		{
             writer.WriteLine("<span class=\"password-textbox-container\">");
